@@ -19,6 +19,29 @@ namespace System.Windows
 
         public UIElement RootVisual { get; set; }
 
+        // The browser plug-in's start: what escapes Startup goes to UnhandledException, and on only when no handler marks it Handled.
+        public static void Start(Application application)
+        {
+            try
+            {
+                application.Startup?.Invoke(application, new StartupEventArgs());
+            }
+            catch (Exception exception)
+            {
+                var args = new ApplicationUnhandledExceptionEventArgs(exception, false);
+                application.UnhandledException?.Invoke(application, args);
+                if (!args.Handled)
+                {
+                    throw;
+                }
+            }
+        }
+
+        public static void Close(Application application)
+        {
+            application.Exit?.Invoke(application, EventArgs.Empty);
+        }
+
         public static void LoadComponent(object component, Uri resourceLocator)
         {
             var assembly = component.GetType().Assembly;
