@@ -37,7 +37,7 @@ namespace MEFExtension.Tests
         public void AnErrorEscapingStartupIsHandledAndReportedToThePage()
         {
             var app = new App();
-            app.Startup += (sender, e) => throw new InvalidOperationException("a \"quoted\"\r\nerror");
+            app.Startup += (sender, e) => throw new InvalidOperationException("a \"quoted\"\r\nerror\nhere");
             ApplicationUnhandledExceptionEventArgs reported = null;
             app.UnhandledException += (sender, e) => reported = e;
             var page = new StringWriter();
@@ -53,7 +53,8 @@ namespace MEFExtension.Tests
             }
 
             Assert.True(reported.Handled);
-            Assert.StartsWith("throw new Error(\"Unhandled Error in Silverlight Application a 'quoted'\\nerror   at ", page.ToString());
+            Assert.StartsWith("throw new Error(\"Unhandled Error in Silverlight Application a 'quoted'\\nerror\\nhere   at ", page.ToString());
+            Assert.DoesNotContain("\n", page.ToString().TrimEnd());
             Assert.EndsWith("\");", page.ToString().TrimEnd());
         }
 
@@ -69,6 +70,17 @@ namespace MEFExtension.Tests
             var content = Assert.IsType<TextBlock>(clone.Content);
             Assert.NotSame(source.Content, content);
             Assert.Equal(("Block", "Text"), (content.Name, content.Text));
+        }
+
+        [Fact]
+        public void CloneOfAPanelHoldsClonesOfItsChildren()
+        {
+            var source = new StackPanel { Children = { new TextBlock { Text = "Child" } } };
+
+            var clone = ViewModel.Clone(source);
+
+            Assert.Equal("Child", Assert.IsType<TextBlock>(Assert.Single(clone.Children)).Text);
+            Assert.NotSame(source.Children[0], clone.Children[0]);
         }
 
         [Fact]

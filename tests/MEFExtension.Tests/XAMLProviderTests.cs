@@ -36,6 +36,7 @@ namespace MEFExtension.Tests
             XAMLProvider.SetMEFExport(new TextBlock(), "");
 
             Assert.Empty(Import("Provider.Other"));
+            Assert.Null(XAMLProvider.GetMEFExport(new TextBlock()));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -103,6 +104,13 @@ namespace MEFExtension
                         }
                     }
                 }
+                else if (propertyInfo.GetGetMethod() != null && propertyInfo.Name != "Item" && propertyInfo.GetGetMethod().Invoke(source, null) is IList items)
+                {
+                    foreach (object item in items)
+                    {
+                        ((IList)propertyInfo.GetGetMethod().Invoke(target, null)).Add(item is DependencyObject ? Clone((DependencyObject)item) : item);
+                    }
+                }
             }
             return target;
         }
@@ -129,7 +137,7 @@ namespace MEFExtension
             }
         }
 
-        public static string GetMEFExport(DependencyObject obj) { return obj.GetValue(MEFExportProperty).ToString(); }
+        public static string GetMEFExport(DependencyObject obj) { return (string)obj.GetValue(MEFExportProperty); }
         public static void SetMEFExport(DependencyObject obj, string value) { obj.SetValue(MEFExportProperty, value); }
 
         public static XAMLProvider GetXAMLExportProvider()
