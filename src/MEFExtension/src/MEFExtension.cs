@@ -106,9 +106,10 @@ namespace MEFExtension
                 }
                 else if (propertyInfo.GetGetMethod() != null && propertyInfo.Name != "Item" && propertyInfo.GetGetMethod().Invoke(source, null) is IList items)
                 {
+                    var targetItems = (IList)propertyInfo.GetGetMethod().Invoke(target, null);
                     foreach (object item in items)
                     {
-                        ((IList)propertyInfo.GetGetMethod().Invoke(target, null)).Add(item is DependencyObject ? Clone((DependencyObject)item) : item);
+                        targetItems.Add(item is DependencyObject ? Clone((DependencyObject)item) : item);
                     }
                 }
             }
