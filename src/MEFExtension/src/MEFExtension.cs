@@ -61,7 +61,7 @@ namespace MEFExtension
                         
                         cloned.SetValue(FrameworkElement.NameProperty, Guid.NewGuid().ToString());
 
-                        panel.Children.Add(Clone(cloned as FrameworkElement));
+                        panel.Children.Add(Clone(cloned));
                     }
                 }
             }
