@@ -153,8 +153,8 @@ namespace MEFExtension
                 var keyValuePair = _exports.Where(kvp => string.Compare(kvp.Key.ContractName, contractName, StringComparison.OrdinalIgnoreCase) == 0);
                 if (keyValuePair.Count() == 0)
                 {
-                    var contractNameValue = new ExportDefinition(contractName, new Dictionary<string, Object>());
-                    _exports.Add(contractNameValue, new List<Export>());
+                    var exportDefinition = new ExportDefinition(contractName, new Dictionary<string, Object>());
+                    _exports.Add(exportDefinition, new List<Export>());
                 }
 
                 var newExport = new Export(contractName, () => export);
@@ -175,11 +175,11 @@ namespace MEFExtension
 				{
 					var results = _exports.Where(kvp => string.Compare(kvp.Key.ContractName, contractName, StringComparison.OrdinalIgnoreCase) == 0);
 
-					var dictionaryEnumerable = results.Select(_ => _.Value);
+					var matchingExports = results.Select(_ => _.Value);
 
-					if (dictionaryEnumerable.Count() > 0)
+					if (matchingExports.Count() > 0)
 					{
-						exportsList = dictionaryEnumerable.First();
+						exportsList = matchingExports.First();
 					}
 				}
 					
